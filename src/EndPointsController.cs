@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class EndPointsController : MonoBehaviour
+{
+    public bool whiteArrived;
+    public bool blackArrived;
+
+    private bool isChecking;
+
+    /// <summary>
+    /// isChecking is never reset here, so the level load starts only once for this controller.
+    /// </summary>
+    public void CheckPlayers()
+    {
+        if (whiteArrived && blackArrived && !isChecking)
+        {
+            isChecking = true;
+            // Pre-increment advances currentLevel before loading the next one.
+            StartCoroutine(LevelController.instance.LoadLevel(++LevelController.instance.currentLevel));
+        }
+    }
+}
