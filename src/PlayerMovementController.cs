@@ -112,11 +112,6 @@ public class PlayerMovementController : MonoBehaviour
         {
             lastGroundedTime = jumpCoyoteTime;
         }
-        else
-        {
-            // Together with the decrement above, coyote time drains twice as fast while airborne.
-            lastGroundedTime -= Time.deltaTime;
-        }
 
         // A jump fires when a press was buffered within jumpBufferTime and the player was grounded
         // within the coyote window.
