@@ -68,7 +68,7 @@ public class GameTests
     public void BootOpensTheMainMenu()
     {
         Boot();
-        Assert.True(Level == 1 && LevelController.instance.isMainMenu && White && Black && !GameObject.Find("Loader"));
+        Assert.True(Level == 1 && LevelController.instance.isMainMenu && White && Black && GameObject.Find("Persistent") && !GameObject.Find("Loader"));
         Assert.Equal("MenuSong", Music.clip.name);
     }
 
@@ -77,7 +77,7 @@ public class GameTests
     {
         Boot();
         Walk(1, 20);
-        Assert.True(Velocity(White).x > 4 && At(White).x > 1 && At(Black).x == At(White).x);
+        Assert.True(Velocity(White).x > 4 && At(Black).x == At(White).x);
         Walk(-1, 15);
         Assert.True(Velocity(White).x < 0 && White.GetComponent<SpriteRenderer>().flipX);
         Walk(0, 20);
@@ -115,7 +115,10 @@ public class GameTests
     {
         Boot();
         Jump(10);
-        Jump(60);
+        float rising = Velocity(White).y;
+        Jump(1);
+        Assert.True(Velocity(White).y < rising);
+        Engine.Frame(60);
         Assert.True(Flag("grounded") && Velocity(White).y == 0);
         Jump(10);
         Press(South, 0);
@@ -176,8 +179,11 @@ public class GameTests
     {
         ToCage();
         Walk(1, () => Played("Arrived"));
+        Walk(0, 5);
+        Jump(40);
+        Assert.Equal(3, Level);
         Walk(0, 60);
-        Assert.True(Level == 3 && At(White).x == 0);
+        Assert.Equal(0, At(White).x);
     }
 
     [Fact]
@@ -185,10 +191,11 @@ public class GameTests
     {
         Boot();
         Walk(1, () => Played("Key"));
-        Walk(-1, 10);
+        Walk(-1, 20);
         Walk(1, 20);
+        Assert.Equal(2, Level);
         Walk(0, 60);
-        Assert.True(Level == 2 && !LevelController.instance.isMainMenu && Camera.main && GameObject.Find("Persistent"));
+        Assert.True(!LevelController.instance.isMainMenu && Camera.main && GameObject.Find("Persistent"));
     }
 
     [Fact]

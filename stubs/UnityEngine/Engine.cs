@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        public static implicit operator bool(Object o) => o != null && !o.destroyed;
+        public static implicit operator bool(Object o) => o != null && !(o is Component c ? c.gameObject : o).destroyed;
 
         public static void Destroy(GameObject obj)
         {
@@ -194,7 +194,6 @@ namespace UnityEngine
                     Physics2D.Step();
                 }
                 Each("Update");
-                // A coroutine waits out its WaitForSeconds, and stops with its object.
                 foreach ((MonoBehaviour owner, IEnumerator routine) r in routines.ToList())
                 {
                     if (!r.owner.gameObject.Active || !(r.routine.Current is WaitForSeconds w && time < w.until) && !r.routine.MoveNext())
