@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
@@ -238,12 +239,13 @@ public class PlayerMovementController : MonoBehaviour
 
         if (Physics2D.OverlapBox(overlapCenter.position, overlapSize, 0, groundLayer))
         {
+            transform.SetParent(null);
             foreach (Collider2D item in depthHitChecker)
             {
                 if (item.transform.CompareTag("MobilePlatform"))
                 {
                     // Parenting to a moving platform makes the player ride along with it; leaving
-                    // the ground unparents.
+                    // it unparents.
                     transform.SetParent(item.transform);
                 }
             }
@@ -258,21 +260,20 @@ public class PlayerMovementController : MonoBehaviour
     {
         Collider2D[] rHandHitChecker = Physics2D.OverlapBoxAll(rHandPos.position, handOverlapSize, 0, groundLayer);
         Collider2D[] lHandHitChecker = Physics2D.OverlapBoxAll(lHandPos.position, handOverlapSize, 0, groundLayer);
+        isPushing = false;
 
         if (Physics2D.OverlapBox(rHandPos.position, handOverlapSize, 0, groundLayer))
         {
-            foreach (Collider2D item in rHandHitChecker)
+            foreach (Collider2D item in rHandHitChecker.Concat(lHandHitChecker))
             {
-                // The last collider in the array decides the result, so a box only counts when it
-                // is the last one listed.
-                isPushing = item.transform.CompareTag("Box");
+                isPushing |= item.transform.CompareTag("Box");
             }
         }
         else if (Physics2D.OverlapBox(lHandPos.position, handOverlapSize, 0, groundLayer))
         {
             foreach (Collider2D item in lHandHitChecker)
             {
-                isPushing = item.transform.CompareTag("Box");
+                isPushing |= item.transform.CompareTag("Box");
             }
         }
         else

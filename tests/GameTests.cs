@@ -151,6 +151,8 @@ public class GameTests
         Engine.Frame(100);
         Assert.Equal(4, At(White).y, 2);
         Walk(0, () => At(White).y < 1.01f);
+        Walk(-1, 50);
+        Assert.Null(White.transform.parent);
     }
 
     [Fact]

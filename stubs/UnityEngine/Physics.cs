@@ -153,7 +153,7 @@ namespace UnityEngine
             Overlap(point, size, layerMask).ToArray();
 
         internal static bool Blocked(Collider2D own, Vector2 at) =>
-            own && !own.isTrigger && Colliders().Any(c => c != own && !c.isTrigger && c.Overlaps(at, own.Size));
+            own && !own.isTrigger && Colliders().Any(c => c != own && !c.isTrigger && c.Overlaps(at, own.Size * 0.999f));
 
         internal static void Step()
         {
