@@ -195,8 +195,7 @@ public class PlayerMovementController : MonoBehaviour
 
     private void Jump()
     {
-        // The impulse is always Vector2.up, so an inverted player depends on its gravity scale
-        // being set for that direction.
+        // The impulse is always Vector2.up, so an inverted player needs a negative jumpForce.
         rB.AddForce(Vector2.up * jumpForce, ForceMode2D.Impulse);
         // Clearing both timers stops the same press or ground contact from triggering again.
         lastGroundedTime = 0;
@@ -311,7 +310,7 @@ public class PlayerMovementController : MonoBehaviour
     }
 
     /// <summary>
-    /// These take no arguments and appear to be called as animation events.
+    /// These take no arguments and are called as animation events.
     /// </summary>
     private void LeftSound()
     {
