@@ -5,16 +5,16 @@ public class EndPointsController : MonoBehaviour
     public bool whiteArrived;
     public bool blackArrived;
 
-    private bool isChecking;
+    private bool isLoading;
 
     /// <summary>
-    /// isChecking is never reset here, so the level load starts only once for this controller.
+    /// isLoading is never reset here, so the level load starts only once for this controller.
     /// </summary>
     public void CheckPlayers()
     {
-        if (whiteArrived && blackArrived && !isChecking)
+        if (whiteArrived && blackArrived && !isLoading)
         {
-            isChecking = true;
+            isLoading = true;
             // Pre-increment advances currentLevel before loading the next one.
             StartCoroutine(LevelController.instance.LoadLevel(++LevelController.instance.currentLevel));
         }

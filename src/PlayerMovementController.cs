@@ -234,12 +234,12 @@ public class PlayerMovementController : MonoBehaviour
 
     private void CheckMobilePlatform()
     {
-        Collider2D[] depthHitChecker = Physics2D.OverlapBoxAll(overlapCenter.position, overlapSize, 0, groundLayer);
+        Collider2D[] groundHitChecker = Physics2D.OverlapBoxAll(overlapCenter.position, overlapSize, 0, groundLayer);
 
         if (Physics2D.OverlapBox(overlapCenter.position, overlapSize, 0, groundLayer))
         {
             transform.SetParent(null);
-            foreach (Collider2D item in depthHitChecker)
+            foreach (Collider2D item in groundHitChecker)
             {
                 if (item.transform.CompareTag("MobilePlatform"))
                 {
