@@ -55,13 +55,13 @@ public class PlayerMovementController : MonoBehaviour
     Animator anim;
     SpriteRenderer sR;
 
-    Controls c;
+    Controls controls;
 
     public float xMovement;
 
     private void Awake()
     {
-        c = new Controls();
+        controls = new Controls();
         rB = GetComponent<Rigidbody2D>();
         anim = GetComponent<Animator>();
         sR = GetComponent<SpriteRenderer>();
@@ -72,14 +72,14 @@ public class PlayerMovementController : MonoBehaviour
         // The Inspector gravity scale is the base value that fall gravity is multiplied from.
         gravity = rB.gravityScale;
 
-        c.IngamePlayer.OnJumpPressed.performed += x => OnJump();
-        c.IngamePlayer.OnJumpPressed.canceled += x => OnJumpUp();
+        controls.IngamePlayer.OnJumpPressed.performed += x => OnJump();
+        controls.IngamePlayer.OnJumpPressed.canceled += x => OnJumpUp();
 
         // Only one player should subscribe to the UI actions so pause and back fire once per
         // press.
         if (!dontSuscribeUI)
         {
-            c.IngamePlayer.TogglePauseGame.performed += x =>
+            controls.IngamePlayer.TogglePauseGame.performed += x =>
             {
                 if (!LevelController.instance.isMainMenu)
                 {
@@ -87,12 +87,12 @@ public class PlayerMovementController : MonoBehaviour
                 }
             };
 
-            c.IngamePlayer.GoBack.performed += x =>
+            controls.IngamePlayer.GoBack.performed += x =>
             {
                 LevelController.instance.GoBack();
             };
 
-            c.IngamePlayer.GoBackOrTogglePauseKeyboard.performed += x =>
+            controls.IngamePlayer.GoBackOrTogglePauseKeyboard.performed += x =>
             {
                 LevelController.instance.GoBackOrTogglePause();
             };
@@ -101,7 +101,7 @@ public class PlayerMovementController : MonoBehaviour
 
     private void Update()
     {
-        xMovement = c.IngamePlayer.Movement.ReadValue<float>();
+        xMovement = controls.IngamePlayer.Movement.ReadValue<float>();
 
         isGrounded = Physics2D.OverlapBox(overlapCenter.position, overlapSize, 0, groundLayer);
 
@@ -344,10 +344,10 @@ public class PlayerMovementController : MonoBehaviour
 
     private void OnEnable()
     {
-        c.Enable();
+        controls.Enable();
     }
     private void OnDisable()
     {
-        c.Disable();
+        controls.Disable();
     }
 }
